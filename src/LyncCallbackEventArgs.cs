@@ -84,4 +84,30 @@ namespace Profiles4Lync
         /// </summary>
         lcnsError = 2
     };
+
+    /// <summary>
+    /// Carries the client state that LyncController.ClientState was set to.
+    /// </summary>
+    public class LyncClientStateChangeEventArgs : System.EventArgs
+    {
+        public LyncClientStateChangeEventArgs(LyncClientState state)
+        {
+            State = state;
+        }
+
+        public LyncClientState State { get; private set; }
+    }
+
+    /// <summary>
+    /// Carries the controller state that LyncController.ControllerState was set to.
+    /// </summary>
+    public class LyncControllerStateChangeEventArgs : System.EventArgs
+    {
+        public LyncControllerStateChangeEventArgs(LyncControllerState state)
+        {
+            State = state;
+        }
+
+        public LyncControllerState State { get; private set; }
+    }
 }

@@ -3,8 +3,6 @@ using System.Runtime.InteropServices;
 
 // Microsoft Lync SDK
 using Microsoft.Lync.Model;
-using Microsoft.Lync.Model.Extensibility;
-using Microsoft.Lync.Model.Conversation;
 
 namespace Profiles4Lync
 {
@@ -104,7 +102,7 @@ namespace Profiles4Lync
                     WireUpEvents();
                     // Takes the client's current state now, because StateChanged only reports
                     // later transitions.
-                    this.ClientState = _lyncClient.State;
+                    this.ClientState = (LyncClientState)_lyncClient.State;
                     this.ControllerState = LyncControllerState.lcnsInitialised;
                 }
             }
@@ -151,7 +149,7 @@ namespace Profiles4Lync
                 {
                     // Re-reads the state for when an event was missed. If reading fails, the
                     // client is treated as gone.
-                    this.ClientState = _lyncClient.State;
+                    this.ClientState = (LyncClientState)_lyncClient.State;
                 }
             }
             catch (Exception exc)
@@ -407,7 +405,7 @@ namespace Profiles4Lync
         //
         public void LyncClient_StateChanged(object sender, ClientStateChangedEventArgs e)
         {
-            this.ClientState = e.NewState;
+            this.ClientState = (LyncClientState)e.NewState;
         }
         public void LyncClient_ClientDisconnected(object sender, EventArgs e)
         {
