@@ -283,7 +283,7 @@ namespace Profiles4Lync
                         {
                             try
                             {
-                                _lyncClient.BeginSignIn(address, user, password, null, null);
+                                _lyncClient.BeginSignIn(address, user, password, new AsyncCallback(SignInCallback), null);
                             }
                             catch 
                             { 
