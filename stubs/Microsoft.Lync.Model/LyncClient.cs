@@ -20,7 +20,8 @@ namespace Microsoft.Lync.Model
     public enum LyncClientConfigurationMode
     {
         None,
-        Automatic,
+        // The client's automatic discovery: a client set to None reports Automatic.
+        Automatic = None,
         Manual
     }
 
