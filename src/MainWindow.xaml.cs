@@ -226,7 +226,7 @@ namespace Profiles4Lync
                     + "Profiles for Lync"
                     , "is already running", "Warn");
                 cdb.Owner = System.Windows.Application.Current.MainWindow;
-                cdb.ShowDialog(); Close();
+                cdb.ShowDialog(); Close(); return;
             }
 
             // The controller is initialised before the values load, because UpdateButtons and
@@ -457,7 +457,7 @@ namespace Profiles4Lync
             _DispatcherTimer_ReTestStatus.Stop();
             try
             {
-                UpdateConnectionStatus(_controller.ClientState.ToString());
+                UpdateConnectionStatus(LyncController.GetHumanReadableState(_controller.ClientState));
             }
             catch { System.Windows.MessageBox.Show("Yeah - didn't like that"); }
             try
@@ -487,9 +487,8 @@ namespace Profiles4Lync
                 case "Unknown":
                     _DispatcherTimer_ReTestStatus.Start();
                     break;
-                // Both the raw enum names (from ClientState.ToString in the status timer) and the
-                // human-readable names (from GetHumanReadableState) arrive here, so each state is
-                // listed in both forms.
+                // Each not-running state is listed both by its raw enum name and by its
+                // human-readable name (from GetHumanReadableState).
                 case "lcsInvalid":
                 case "lcsNotRunning":
                 case "Invalid":
