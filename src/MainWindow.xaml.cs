@@ -333,49 +333,47 @@ namespace Profiles4Lync
                 Tabby.SelectedIndex = 3;
             }
 
-            // Codes not listed in this switch, and codes 27 to 30, leave the key unchanged, so
-            // only the listed codes are remapped to a digit key.
-            int test = 0;
-            test = Convert.ToChar(key);
-            switch (test)
+            // Keys not listed in this switch, and Select, Print, Execute and PrintScreen, leave the
+            // key unchanged, so only the listed keys are remapped to a digit key.
+            switch (key)
             {
-                case 21:
+                case Key.End:
                     key = Key.D1;
                     break;
-                case 26:
+                case Key.Down:
                     key = Key.D2;
                     break;
-                case 20:
+                case Key.PageDown:
                     key = Key.D3;
                     break;
-                case 23:
+                case Key.Left:
                     key = Key.D4;
                     break;
-                case 5:
+                case Key.Clear:
                     key = Key.D5;
                     break;
-                case 25:
+                case Key.Right:
                     key = Key.D6;
                     break;
-                case 22:
+                case Key.Home:
                     key = Key.D7;
                     break;
-                case 24:
+                case Key.Up:
                     key = Key.D8;
                     break;
-                case 19:
+                case Key.PageUp:
                     key = Key.D9;
                     break;
-                case 31:
+                case Key.Insert:
                     key = Key.D0;
                     break;
-                case 27:
+                case Key.Select:
                     break;
-                case 28:
+                case Key.Print:
                     break;
-                case 29:
+                case Key.Execute:
                     break;
-                case 30:
+                case Key.PrintScreen:
                     break;
             }
 
@@ -387,19 +385,17 @@ namespace Profiles4Lync
                 key >= Key.NumPad0 &&
                 key <= Key.NumPad9)
             {
-                int i = 1;
-                i = Convert.ToChar(key);
+                int i = (int)key;
 
-                // WPF numbers Key.D0 as 34 and Key.D1 to Key.D9 as 35 to 43, so subtracting 34
-                // gives the typed digit. For example, D3 (37) becomes 3.
+                // WPF numbers Key.D0 to Key.D9 in order, so subtracting Key.D0 gives the typed
+                // digit. For example, D3 becomes 3.
                 if (key >= Key.D0 &&
-                    key <= Key.D9) i -= 34;
-                // WPF numbers Key.NumPad0 as 74, so subtracting 74 gives the typed digit. For
-                // example, NumPad7 (81) becomes 7.
+                    key <= Key.D9) i -= (int)Key.D0;
+                // The same holds for Key.NumPad0 to Key.NumPad9. For example, NumPad7 becomes 7.
                 if (key >= Key.NumPad0 &&
                     key <= Key.NumPad9)
                 {
-                    i -= 74;
+                    i -= (int)Key.NumPad0;
                 }
 
                 // The 0 key is the tenth button on each tab, matching the "0" caption on btn10,
