@@ -177,9 +177,9 @@ namespace Profiles4Lync
             AppDomain.CurrentDomain.UnhandledException +=
                 new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
 
-        #endregion
-
         }
+
+        #endregion
 
         #region Event Handlers
 
